@@ -14,6 +14,11 @@ public class AudioController : MonoBehaviour
 	public AudioClip jumpSound;
 	public AudioClip backgroundMusic;
     
+	void Start()
+	{
+		PlayBackgroundMusic();
+	}
+
 	public void PlayHit()
 	{
 		effectsSource.PlayOneShot(hitSound);
