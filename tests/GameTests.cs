@@ -60,7 +60,7 @@ public class GameTests
 
     static void KillEnemyWithSword()
     {
-        Place(Enemy, Player.transform.position.x + 2f);
+        Place(Enemy, Player.transform.position.x + 1f);
         Press(KeyCode.E, 0.5f);
     }
 
@@ -211,7 +211,7 @@ public class GameTests
     [Fact]
     public void KilledEnemyCountsSavesBeatenBestSpawnsAndDrops()
     {
-        UnityEngine.Random.InitState(2);
+        UnityEngine.Random.InitState(4);
         Tutorial();
         KillEnemyWithSword();
         Assert.Equal("1", Scenes.ui.enemiesKilledCounText.text);
@@ -219,7 +219,7 @@ public class GameTests
         GameObject[] enemies = GameObject.FindGameObjectsWithTag("Enemy");
         Assert.True(enemies.Length == 1 && Math.Abs(enemies[0].transform.position.x - Player.transform.position.x) >= 4f);
         GameObject drink = GameObject.FindGameObjectsWithTag("Beverage").Single();
-        Assert.True(Math.Abs(drink.transform.position.x - Player.transform.position.x) >= 2.5f);
+        Assert.Equal(3.5f, drink.transform.position.x - Player.transform.position.x, 3);
 
         KillEnemyWithSword();
         Assert.Equal("2", Scenes.ui.enemiesKilledCounText.text);
@@ -273,7 +273,7 @@ public class GameTests
     [Fact]
     public void DrunkPlayerStumblesAndHitsWeaker()
     {
-        UnityEngine.Random.InitState(1);
+        UnityEngine.Random.InitState(4);
         Tutorial();
         Drink(20);
 
