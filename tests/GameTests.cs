@@ -47,6 +47,13 @@ public class GameTests
         Input.SetKey(key, false);
     }
 
+    static void Jump()
+    {
+        Input.SetAxis("Jump", 1f);
+        Engine.Run(Frame);
+        Input.SetAxis("Jump", 0f);
+    }
+
     /// <summary>Drops one drink on the player a frame, as a killed enemy would.</summary>
     static void Drink(int count, Action afterEach = null)
     {
@@ -192,9 +199,7 @@ public class GameTests
         Assert.Equal(1, enemy.GetComponent<Animator>().GetInteger("attackType"));
 
         float before = Bar(Scenes.ui.healthBar);
-        Input.SetAxis("Jump", 1f);
-        Engine.Run(Frame);
-        Input.SetAxis("Jump", 0f);
+        Jump();
         Engine.Run(0.5f);
         Assert.Equal(before, Bar(Scenes.ui.healthBar));
         Engine.Run(1.5f);
@@ -303,9 +308,7 @@ public class GameTests
 
         for (int tries = 0; tries < 20 && Says == ""; tries++)
         {
-            Input.SetAxis("Jump", 1f);
-            Engine.Run(Frame);
-            Input.SetAxis("Jump", 0f);
+            Jump();
             if (Says == "")
             {
                 Engine.Run(2f);

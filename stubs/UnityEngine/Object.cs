@@ -32,7 +32,7 @@ namespace UnityEngine
             obj.destroyed = true;
         }
 
-        public static void DontDestroyOnLoad(Object target) => ((target as Component)?.gameObject ?? (GameObject)target).keptOnLoad = true;
+        public static void DontDestroyOnLoad(GameObject target) => target.keptOnLoad = true;
 
         /// <summary>Copies the object with its components and children; fields that referred inside the original refer to the copies.</summary>
         public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation)
@@ -141,11 +141,7 @@ namespace UnityEngine
     {
     }
 
-    public class Behaviour : Component
-    {
-    }
-
-    public class MonoBehaviour : Behaviour
+    public class MonoBehaviour : Component
     {
         internal bool awake;
         internal bool started;
