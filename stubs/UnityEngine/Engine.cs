@@ -13,7 +13,7 @@ namespace UnityEngine
         public const float StepSeconds = 0.02f;
 
         internal static List<GameObject> objects = new List<GameObject>();
-        internal static double time;
+        static double time;
         static List<Coroutine> coroutines = new List<Coroutine>();
         static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
 
