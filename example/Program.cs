@@ -61,10 +61,11 @@ public static class Program
         {
             return scene + " | " + Scenes.menu.bestScoreText.text;
         }
-        GameObject player = GameController.instance.player;
+        GameObject body = GameController.instance.player;
+        PlayerController player = body != null ? body.GetComponent<PlayerController>() : null;
         UIController ui = Scenes.ui;
         return string.Join(" | ", scene,
-            player != null ? $"player x {player.transform.position.x:0.00} y {player.transform.position.y:0.00} | says \"{player.GetComponent<PlayerController>().textObject.GetComponent<TextMesh>().text}\" | face {Array.FindIndex(player.GetComponent<PlayerController>().faces, face => face.activeSelf)}" : "player gone",
+            player != null ? $"player x {body.transform.position.x:0.00} y {body.transform.position.y:0.00} | says \"{player.textObject.GetComponent<TextMesh>().text}\" | face {Array.FindIndex(player.faces, face => face.activeSelf)}" : "player gone",
             $"camera x {Scenes.cameraControl.transform.position.x:0.00}",
             $"health {ui.healthBar.image.rectTransform.localScale.x * 100f:0.#}",
             $"intoxication {ui.intoxicationBar.image.rectTransform.localScale.x * 100f:0.#}",
