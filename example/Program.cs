@@ -8,7 +8,7 @@ using UnityEngine.SceneManagement;
 public static class Program
 {
     static readonly string[] Buttons = { "StartGame", "QuitGame", "RestartLevel", "MainMenu", "HideBeverageExplanation" };
-    const string Usage = "usage: right S | left S | jump S | attack S | wait S | click StartGame|QuitGame|RestartLevel|MainMenu|HideBeverageExplanation";
+    static readonly string Usage = "usage: right S | left S | jump S | attack S | wait S | click " + string.Join("|", Buttons);
 
     public static void Main()
     {

@@ -74,19 +74,19 @@ namespace UnityEngine
     /// <summary>Saved to PlayerPrefs.txt in the working directory and read back at the next start.</summary>
     public static class PlayerPrefs
     {
-        const string File = "PlayerPrefs.txt";
+        const string FileName = "PlayerPrefs.txt";
         static Dictionary<string, int> values = new Dictionary<string, int>();
 
         static PlayerPrefs() => Load();
 
         public static int GetInt(string key) => values.GetValueOrDefault(key);
         public static void SetInt(string key, int value) => values[key] = value;
-        public static void Save() => System.IO.File.WriteAllLines(File, values.Select(pair => pair.Key + "=" + pair.Value));
+        public static void Save() => File.WriteAllLines(FileName, values.Select(pair => pair.Key + "=" + pair.Value));
 
         internal static void Load()
         {
-            values = System.IO.File.Exists(File)
-                ? System.IO.File.ReadAllLines(File).Select(line => line.Split('=')).ToDictionary(pair => pair[0], pair => int.Parse(pair[1]))
+            values = File.Exists(FileName)
+                ? File.ReadAllLines(FileName).Select(line => line.Split('=')).ToDictionary(pair => pair[0], pair => int.Parse(pair[1]))
                 : new Dictionary<string, int>();
         }
     }
