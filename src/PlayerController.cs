@@ -174,16 +174,16 @@ public class PlayerController : GameCharacterController
 	
 	float GetDps()
 	{
-		// The higher threshold is checked first, so above 75% damage is halved and from over 50%
-		// to 75% it drops to a quarter.
+		// The higher threshold is checked first, so above 75% damage drops to a quarter and from
+		// over 50% to 75% it is halved.
 		if (intoxication.GetProgress() > 0.75f)
 		{
-			return dps * 0.5f;
+			return dps * 0.25f;
 		}
 
 		if (intoxication.GetProgress() > 0.5f)
 		{
-			return dps * 0.25f;
+			return dps * 0.5f;
 		}
 
 		return dps;

@@ -298,13 +298,13 @@ public class GameTests
         Place(Enemy, Player.transform.position.x + 2f);
         Press(KeyCode.E, Frame);
         Engine.Run(Frame);
-        Assert.Equal(96f, Health(Enemy));
+        Assert.Equal(98f, Health(Enemy));
 
         Engine.Run(8f);
         Assert.InRange(Bar(Scenes.ui.intoxicationBar), 60f, 75f);
         float health = Health(Enemy);
         Press(KeyCode.E, Frame);
-        Assert.Equal(health - 2f, Health(Enemy));
+        Assert.Equal(health - 4f, Health(Enemy));
 
         for (int tries = 0; tries < 20 && Says == ""; tries++)
         {
