@@ -38,8 +38,8 @@ public class UIController : MonoBehaviour, Observer.IObserver
 	/// </summary>
 	void Start()
     {
-        intoxicationBar.minValue = 0f;
-        intoxicationBar.maxValue = 100f;
+        intoxicationBar.minValue = Intoxication.MIN_VALUE;
+        intoxicationBar.maxValue = Intoxication.MAX_VALUE;
         intoxicationBar.SetValue(0f);
 
         healthBar.minValue = 0f;
