@@ -110,9 +110,9 @@ public class GameController : MonoBehaviour, Observer.IObserver
 
 	    // For example, a floor scaled to 50 gives a half-width of 20, so enemies spawn within 20
 	    // units of its centre.
-	    float xCoordMin = floor.transform.localScale.x / 2 * 0.8f;
-	    float leftEdge = floor.transform.position.x - xCoordMin;
-	    float rightEdge = floor.transform.position.x + xCoordMin;
+	    float halfSpawnWidth = floor.transform.localScale.x / 2 * 0.8f;
+	    float leftEdge = floor.transform.position.x - halfSpawnWidth;
+	    float rightEdge = floor.transform.position.x + halfSpawnWidth;
 
 	    for (int i = 0; i < count; i++)
 	    {
